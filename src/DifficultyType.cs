@@ -1,0 +1,9 @@
+/// <summary>
+/// Game difficulty settings, lowest first.
+/// </summary>
+public enum DifficultyType
+{
+    Easy,
+    Medium,
+    Hard
+}
