@@ -1,5 +1,4 @@
 using System;
-using Controllers.MiniGames;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using System;
-using Controllers.Items;
+using Items;
 using Controllers.Levels;
 using Systems;
 using UnityEngine;

@@ -56,7 +56,7 @@ namespace Controllers.EntityControllers.CharacterControllers
             {
                 if (ViewPlayerAudioClip != null)
                 {
-                    _voiceAudioSource.PlayOneShot(ViewPlayerAudioClip);
+                    source.PlayOneShot(ViewPlayerAudioClip);
                 }
 
                 Target = player;

@@ -46,7 +46,7 @@ namespace Controllers.EntityControllers.CharacterControllers
             {
                 if (ViewPlayerAudioClip != null)
                 {
-                    _voiceAudioSource.PlayOneShot(ViewPlayerAudioClip);
+                    source.PlayOneShot(ViewPlayerAudioClip);
                 }
 
                 Target = player;
