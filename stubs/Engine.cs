@@ -41,10 +41,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: a FixedUpdate step with physics (skipped while time is stopped), Update, the
-        /// coroutines, then the frame's destroys and scene load.
+        /// One frame: a FixedUpdate step with physics (skipped while time is stopped), Update and
+        /// the host's own part of it (a UI click), the coroutines, then the frame's destroys and
+        /// scene load.
         /// </summary>
-        public static void Step()
+        public static void Step(Action update = null)
         {
             Frame++;
             Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
@@ -54,6 +55,7 @@ namespace UnityEngine
                 Physics2D.Simulate(Time.fixedDeltaTime);
             }
             Send("Update");
+            update?.Invoke();
             Time.time += Time.deltaTime;
             foreach (var behaviour in Behaviours())
             {

@@ -71,22 +71,15 @@ namespace UnityEngine.InputSystem
         public T ReadValue<T>() where T : struct => (T)(object)(pressed ? value : Vector2.zero);
 
         /// <summary>
-        /// Stand-in setter: holds the action, with a value for a stick or composite.
+        /// Stand-in setter: holds the action, with a value for a stick or composite; a press is
+        /// released after the next frame.
         /// </summary>
-        public void Hold(Vector2 input = default)
+        public void Hold(Vector2 input, bool press = false)
         {
             pressedThisFrame |= !pressed;
             pressed = true;
             value = input;
-        }
-
-        /// <summary>
-        /// Stand-in setter: pressed for the next frame only.
-        /// </summary>
-        public void Press()
-        {
-            Hold();
-            releaseAfterFrame = true;
+            releaseAfterFrame = press;
         }
 
         public void Release()

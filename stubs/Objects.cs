@@ -143,6 +143,12 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+
+        public new string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
         public Transform transform => gameObject.transform;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();

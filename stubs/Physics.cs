@@ -93,6 +93,12 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal const float Epsilon = 1e-4f;
+
+        /// <summary>
+        /// A solid that reaches at most this far above a body's bottom doesn't block it sideways;
+        /// the body is lifted onto it.
+        /// </summary>
+        private const float Step = 0.1f;
         internal static HashSet<(Collider2D, Collider2D)> Contacts = new();
 
         private static IEnumerable<Collider2D> Colliders(int layerMask = ~0)
@@ -101,13 +107,14 @@ namespace UnityEngine
                 .SelectMany(o => o.components.OfType<Collider2D>());
         }
 
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask)
-        {
-            var box = Box.At(point, size);
-            return Colliders(layerMask).FirstOrDefault(c => c.Boxes(box).Any(b => b.Overlaps(box)));
-        }
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask) => Overlap(Box.At(point, size), layerMask);
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask) => OverlapBox(point, Vector2.zero, 0, layerMask);
+        /// <summary>
+        /// A point on an edge is in the collider.
+        /// </summary>
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask) => Overlap(Box.At(point, Vector2.zero).Grow(2 * Epsilon), layerMask);
+
+        private static Collider2D Overlap(Box box, int layerMask) => Colliders(layerMask).FirstOrDefault(c => c.Boxes(box).Any(b => b.Overlaps(box)));
 
         /// <summary>
         /// The nearest hit; a ray that starts inside a collider hits it.
@@ -182,6 +189,13 @@ namespace UnityEngine
                 var box = body.GetComponent<BoxCollider2D>();
                 for (int axis = 0; axis < 2; axis++)
                 {
+                    if (axis == 1 && box != null && !box.isTrigger)
+                    {
+                        var me = box.Box;
+                        float lift = colliders.Where(c => !c.isTrigger && c.gameObject != box.gameObject).SelectMany(c => c.Boxes(me))
+                            .Where(b => b.Overlaps(me)).Select(b => b.MaxY - me.MinY).Where(d => d <= Step).DefaultIfEmpty(0).Max();
+                        body.transform.position += new Vector3(0, lift);
+                    }
                     float v = axis == 0 ? body.linearVelocity.x : body.linearVelocity.y;
                     float move = box == null || box.isTrigger ? v * dt : Sweep(box, axis, v * dt, colliders);
                     if (move != v * dt)
@@ -235,7 +249,7 @@ namespace UnityEngine
             var area = me.Union(axis == 0 ? me with { MinX = me.MinX + move, MaxX = me.MaxX + move } : me with { MinY = me.MinY + move, MaxY = me.MaxY + move });
             foreach (var solid in colliders.Where(c => !c.isTrigger && c.gameObject != collider.gameObject))
             {
-                foreach (var box in solid.Boxes(area).Where(b => b.Overlaps(me, 1 - axis)))
+                foreach (var box in solid.Boxes(area).Where(b => b.Overlaps(me, 1 - axis) && (axis == 1 || b.MaxY - me.MinY > Step)))
                 {
                     if (move > 0 && box.Min(axis) >= me.Max(axis) - Epsilon)
                     {

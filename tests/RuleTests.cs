@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Controllers;
 using Items;
 using Pathfinding;
 using Systems;
@@ -69,6 +70,70 @@ namespace Tests
             var path = new AStar().FindPath(Mesh(".#..", "....", "...."), new Vector2Int(0, 0), new Vector2Int(1, 1)).ToList();
 
             Assert.Equal(new[] { new Vector2Int(0, 1), new Vector2Int(1, 1) }, path.Select(n => n.Location));
+        }
+
+        private const string Map = "P..\n=H.\n#H.\n###";
+
+        private static bool Goblin(LevelController level, int x, int y) => level.HasObstacle(new Vector2Int(x, y));
+
+        [Fact]
+        public void GoblinsStandOnGroundOnLaddersAndAboveALadderTop()
+        {
+            var level = Play.Controller(Map);
+
+            Assert.False(Goblin(level, -10, 0));
+            Assert.False(Goblin(level, -9, 0));
+            Assert.False(Goblin(level, -9, -1));
+            Assert.False(Goblin(level, -8, -2));
+            Assert.True(Goblin(level, -10, -1));
+            Assert.True(Goblin(level, -8, 0));
+        }
+
+        [Fact]
+        public void SpidersKeepOffRowZeroAndGroundWhileFireballsOnlyAvoidGround()
+        {
+            var level = Play.Controller(Map);
+
+            Assert.True(level.SpiderMesh[2, 0].Obstacle);
+            Assert.False(level.SpiderMesh[2, 1].Obstacle);
+            Assert.True(level.SpiderMesh[0, 1].Obstacle);
+            Assert.False(level.FireballMesh[2, 0].Obstacle);
+            Assert.True(level.FireballMesh[0, 1].Obstacle);
+        }
+
+        [Fact]
+        public void PathfindingGivesTheNextStepOrNull()
+        {
+            var pathfinding = new PathfindingSystem(Play.Controller(Map));
+
+            Assert.Equal(new Vector2Int(-8, -2), pathfinding.FindPath(EntityType.Spider, new Vector2Int(-8, -1), new Vector2Int(-8, -2)));
+            Assert.Equal(new Vector2Int(-9, 0), pathfinding.FindPath(EntityType.Goblin, new Vector2Int(-10, 0), new Vector2Int(-8, -2)));
+            Assert.Null(pathfinding.FindPath(EntityType.Spider, new Vector2Int(-8, -1), new Vector2Int(-8, 0)));
+            Assert.Null(pathfinding.FindPath(EntityType.Fireball, new Vector2Int(-8, -1), new Vector2Int(-8, -1)));
+        }
+
+        [Fact]
+        public void RemovingABlockClosesTheCellAboveForGoblinsAndOpensItForSpiders()
+        {
+            var level = Play.Controller(Map);
+            level.RemoveBlock(new Vector2Int(-10, -1));
+
+            Assert.True(Goblin(level, -10, 0));
+            Assert.False(level.SpiderMesh[0, 1].Obstacle);
+            Assert.False(level.FireballMesh[0, 1].Obstacle);
+            Assert.False(level.HasGround(new Vector2Int(-10, -1)));
+        }
+
+        [Fact]
+        public void LadderIsRefusedOnGroundAndGroundMatchesByBlockType()
+        {
+            var level = Play.Controller(Map);
+
+            Assert.False(level.SpawnLadder(new Vector2Int(-10, -1)));
+            Assert.False(level.HasLadder(new Vector2Int(-10, -1)));
+            Assert.True(level.HasGround(new Vector2Int(-10, -1), BlockType.Grass));
+            Assert.False(level.HasGround(new Vector2Int(-10, -1), BlockType.Dirt));
+            Assert.True(level.HasGround(new Vector2Int(-10, -2), BlockType.Dirt));
         }
     }
 }
