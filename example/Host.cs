@@ -170,6 +170,12 @@ namespace Example
             var cells = Enumerable.Range(-10, 21).SelectMany(x => Enumerable.Range(-17, 18).Select(y => new Vector2Int(x, y))).ToList();
             Line("ladder tiles", cells.Count(player.LevelController.HasLadder));
             Line("ground tiles", cells.Count(player.LevelController.HasGround));
+            foreach (var character in Object.FindObjectsOfType<CharacterController>().Where(c => c != player))
+            {
+                var enemy = character as EnemyController;
+                Line(character.GetType().Name.Replace("Controller", ""), $"{character.Position} target {enemy?.Target != null} running {character.IsRunning} "
+                    + $"attacking {character.GetComponent<Animator>().GetBool("IsAttacking")} dead {character.IsDead} health {character.Health} emote {(character.EmotesController ? Emote(character.EmotesController) : "none")}");
+            }
             Line("clouds", string.Join(" ", Object.FindObjectsOfType<CloudController>().Select(c => $"{c.transform.position.x:0.0}")));
             return text.ToString();
         }

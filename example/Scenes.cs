@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Controllers;
 using Controllers.EntityControllers;
 using Controllers.EntityControllers.CharacterControllers;
@@ -210,9 +211,9 @@ namespace Example
             audio.DungeonAudioSource = Child<AudioSource>("Dungeon", audio.transform);
             audio.AttackAudioSource = Child<AudioSource>("Attack", audio.transform);
             audio.DeathAudioClip = Named<AudioClip>("Death");
-            audio.EnemyControllers = new EnemyController[0];
 
-            Make("Web").AddComponent<WebController>().PlayerController = playerController;
+            var web = Make("Web").AddComponent<WebController>();
+            web.PlayerController = playerController;
             foreach (var x in new[] { -6, 4 })
             {
                 var cloud = Make("Cloud", new Vector3(x, 3));
@@ -238,6 +239,72 @@ namespace Example
                     }
                 }
             }
+            var positions = marks.FindAll(m => m.Item1 == 'o').ConvertAll(m => m.Item2).ToArray();
+            audio.EnemyControllers = marks.ConvertAll(m => MakeEnemy(m.Item1, m.Item2, positions, web)).OfType<EnemyController>().ToArray();
+        }
+
+        /// <summary>
+        /// The enemy or animal that the map's mark stands for, or null.
+        /// </summary>
+        private CharacterController MakeEnemy(char mark, Vector2Int cell, Vector2Int[] positions, WebController web)
+        {
+            CharacterController character = mark switch
+            {
+                'g' => Character<GoblinController>(cell, "Enemy"),
+                'a' => Character<GoblinArcherController>(cell, "Enemy"),
+                'm' => Character<GoblinWizardController>(cell, "Enemy"),
+                'h' => Character<GhostController>(cell, "Enemy", walks: false, trigger: true),
+                'k' => Character<SkeletonController>(cell, "Enemy"),
+                's' => Character<SpiderController>(cell, "Enemy", walks: false),
+                't' => Character<TrollController>(cell, "Enemy"),
+                'z' => Character<ZombieController>(cell, "Enemy"),
+                'p' => Character<PigController>(cell, "Enemy"),
+                _ => null,
+            };
+            if (character is null)
+            {
+                return null;
+            }
+            character.Speed = 2;
+            character.RunSpeed = 3;
+            character.HealthMax = 2;
+            character.Attack = 1;
+            if (character is not EnemyController enemy)
+            {
+                return character;
+            }
+            enemy.AttackRange = mark is 'a' or 'm' ? 4 : 1;
+            enemy.VisibilityRange = mark is 'h' or 's' ? 2 : 6;
+            enemy.Cooldown = 1;
+            enemy.ViewPlayerAudioClip = Named<AudioClip>("View");
+            enemy.AngryEmote = Named<Sprite>("Angry");
+            enemy.QuestionEmote = Named<Sprite>("Question");
+            enemy.ErrorEmote = Named<Sprite>("Error");
+            switch (enemy)
+            {
+                case GoblinArcherController archer:
+                    archer.Arrow = Make("Arrow", layer: "Enemy", prefab: true);
+                    var arrow = Body<ArrowController>(archer.Arrow, 0, true, new Vector2(0.5f, 0.2f));
+                    arrow.Speed = 6;
+                    arrow.Attack = 1;
+                    break;
+                case GoblinWizardController wizard:
+                    wizard.Fireball = Make("Fireball", layer: "Enemy", prefab: true);
+                    var fireball = Body<FireballController>(wizard.Fireball, 0, true, new Vector2(0.5f, 0.5f));
+                    fireball.LevelController = level;
+                    fireball.Speed = 3;
+                    fireball.Attack = 1;
+                    fireball.AttackRange = 0.8f;
+                    fireball.LifeTime = 2;
+                    break;
+                case GhostController ghost:
+                    ghost.Positions = positions.Length > 0 ? positions : new[] { cell };
+                    break;
+                case SpiderController spider:
+                    spider.WebController = web;
+                    break;
+            }
+            return enemy;
         }
     }
 }

@@ -177,8 +177,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Moves each body by its velocity after gravity, blocked per axis by solid colliders,
-        /// then sends the trigger enter and exit messages to both sides.
+        /// Moves each body by its velocity after gravity, blocked per axis by solid colliders
+        /// without a body, then sends the trigger enter and exit messages to both sides.
         /// </summary>
         internal static void Simulate(float dt)
         {
@@ -192,7 +192,7 @@ namespace UnityEngine
                     if (axis == 1 && box != null && !box.isTrigger)
                     {
                         var me = box.Box;
-                        float lift = colliders.Where(c => !c.isTrigger && c.gameObject != box.gameObject).SelectMany(c => c.Boxes(me))
+                        float lift = colliders.Where(IsSolid).SelectMany(c => c.Boxes(me))
                             .Where(b => b.Overlaps(me)).Select(b => b.MaxY - me.MinY).Where(d => d <= Step).DefaultIfEmpty(0).Max();
                         body.transform.position += new Vector3(0, lift);
                     }
@@ -241,13 +241,18 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Bodies pass through one another; what blocks them is a solid collider without a body.
+        /// </summary>
+        private static bool IsSolid(Collider2D collider) => !collider.isTrigger && collider.GetComponent<Rigidbody2D>() == null;
+
+        /// <summary>
         /// How far the box may move along the axis before it meets a solid collider.
         /// </summary>
         private static float Sweep(BoxCollider2D collider, int axis, float move, List<Collider2D> colliders)
         {
             var me = collider.Box;
             var area = me.Union(axis == 0 ? me with { MinX = me.MinX + move, MaxX = me.MaxX + move } : me with { MinY = me.MinY + move, MaxY = me.MaxY + move });
-            foreach (var solid in colliders.Where(c => !c.isTrigger && c.gameObject != collider.gameObject))
+            foreach (var solid in colliders.Where(IsSolid))
             {
                 foreach (var box in solid.Boxes(area).Where(b => b.Overlaps(me, 1 - axis) && (axis == 1 || b.MaxY - me.MinY > Step)))
                 {

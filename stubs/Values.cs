@@ -169,7 +169,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random random = new();
+        private static System.Random random = new();
+
+        public static void InitState(int seed) => random = new System.Random(seed);
 
         /// <summary>
         /// The maximum is excluded.
