@@ -241,7 +241,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo field)
         {
-            return !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && IsSerializable(field.FieldType);
+            return !field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && IsSerializable(field.FieldType);
         }
 
         private static bool IsSerializable(Type type)

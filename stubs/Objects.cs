@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -67,6 +66,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The scene's components of the type, on active and inactive objects alike.
+        /// </summary>
         public static T[] FindObjectsOfType<T>() where T : Component
         {
             return Engine.Live.SelectMany(o => o.components.OfType<T>()).ToArray();
@@ -200,15 +202,7 @@ namespace UnityEngine
         /// <summary>
         /// Runs the routine to its first yield at once; the loop resumes it each frame.
         /// </summary>
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            Engine.Resume(this, routine);
-            return new Coroutine();
-        }
-    }
-
-    public class Coroutine
-    {
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
     }
 
     /// <summary>

@@ -187,23 +187,18 @@ namespace UnityEngine
             {
                 body.linearVelocity.y -= 9.81f * body.gravityScale * dt;
                 var box = body.GetComponent<BoxCollider2D>();
-                for (int axis = 0; axis < 2; axis++)
+                var move = body.linearVelocity * dt;
+                if (box == null || box.isTrigger)
                 {
-                    if (axis == 1 && box != null && !box.isTrigger)
-                    {
-                        var me = box.Box;
-                        float lift = colliders.Where(IsSolid).SelectMany(c => c.Boxes(me))
-                            .Where(b => b.Overlaps(me)).Select(b => b.MaxY - me.MinY).Where(d => d <= Step).DefaultIfEmpty(0).Max();
-                        body.transform.position += new Vector3(0, lift);
-                    }
-                    float v = axis == 0 ? body.linearVelocity.x : body.linearVelocity.y;
-                    float move = box == null || box.isTrigger ? v * dt : Sweep(box, axis, v * dt, colliders);
-                    if (move != v * dt)
-                    {
-                        body.linearVelocity = axis == 0 ? new Vector2(0, body.linearVelocityY) : new Vector2(body.linearVelocityX, 0);
-                    }
-                    body.transform.position += axis == 0 ? new Vector3(move, 0) : new Vector3(0, move);
+                    body.transform.position += (Vector3)move;
+                    continue;
                 }
+                float x = Sweep(box, 0, move.x, colliders);
+                body.transform.position += new Vector3(x, 0);
+                body.transform.position += new Vector3(0, Lift(box, colliders));
+                float y = Sweep(box, 1, move.y, colliders);
+                body.transform.position += new Vector3(0, y);
+                body.linearVelocity = new Vector2(x == move.x ? body.linearVelocityX : 0, y == move.y ? body.linearVelocityY : 0);
             }
 
             var contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -244,6 +239,16 @@ namespace UnityEngine
         /// Bodies pass through one another; what blocks them is a solid collider without a body.
         /// </summary>
         private static bool IsSolid(Collider2D collider) => !collider.isTrigger && collider.GetComponent<Rigidbody2D>() == null;
+
+        /// <summary>
+        /// How far the box must rise to stand on a solid that it overlaps by at most Step.
+        /// </summary>
+        private static float Lift(BoxCollider2D collider, List<Collider2D> colliders)
+        {
+            var me = collider.Box;
+            return colliders.Where(IsSolid).SelectMany(c => c.Boxes(me)).Where(b => b.Overlaps(me))
+                .Select(b => b.MaxY - me.MinY).Where(d => d <= Step).DefaultIfEmpty(0).Max();
+        }
 
         /// <summary>
         /// How far the box may move along the axis before it meets a solid collider.

@@ -48,7 +48,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero => new(0, 0, 0);
         public static Vector3 down => new(0, -1, 0);
         public static Vector3 forward => new(0, 0, 1);
 
@@ -75,14 +74,12 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2Int zero => new(0, 0);
         public static Vector2Int up => new(0, 1);
         public static Vector2Int down => new(0, -1);
         public static Vector2Int left => new(-1, 0);
         public static Vector2Int right => new(1, 0);
 
         public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new(a.x + b.x, a.y + b.y);
-        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new(a.x - b.x, a.y - b.y);
         public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
         public static implicit operator Vector2(Vector2Int v) => new(v.x, v.y);
@@ -124,8 +121,6 @@ namespace UnityEngine
     {
         public float angle;
 
-        public static Quaternion identity => default;
-
         /// <summary>
         /// Turns the up axis toward upwards; forward is taken as z.
         /// </summary>
@@ -147,14 +142,6 @@ namespace UnityEngine
         public float g;
         public float b;
         public float a;
-
-        public Color(float r, float g, float b, float a = 1)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
     }
 
     public static class Mathf
