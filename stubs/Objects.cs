@@ -44,15 +44,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Copy(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Copy(original, parent);
-        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Copy(original, parent);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var copy = Engine.Copy(original, null, position, rotation);
-            return (T)copy;
+            return (T)Engine.Copy(original, null, position, rotation);
         }
 
         /// <summary>
