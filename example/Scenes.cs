@@ -24,6 +24,11 @@ namespace Example
         private LevelController level;
         private GameObject blood;
 
+        /// <summary>
+        /// The project's one mixer asset, handed to each SettingsMenu of the run.
+        /// </summary>
+        private readonly AudioMixer mixer = Named<AudioMixer>("Mixer");
+
         private void Build(int index)
         {
             if (index == 0)
@@ -54,13 +59,13 @@ namespace Example
             return gameObject.AddComponent<T>();
         }
 
-        private static void BuildMenus()
+        private void BuildMenus()
         {
             Make("MainMenu").AddComponent<MainMenu>();
             Make("DifficultySelectionMenu").AddComponent<DifficultySelectionMenu>();
             Make("LevelSelectionMenu").AddComponent<LevelSelectionMenu>();
             var settings = Make("SettingsMenu").AddComponent<SettingsMenu>();
-            settings.AudioMixer = Named<AudioMixer>("Mixer");
+            settings.AudioMixer = mixer;
             settings.MusicSlider = Child<Slider>("Music", settings.transform);
             settings.SoundsSlider = Child<Slider>("Sounds", settings.transform);
             settings.MusicSlider.onValueChanged += _ => settings.UpdateMusicVolume();

@@ -29,7 +29,10 @@ namespace UnityEngine
         /// </summary>
         public readonly List<AudioClip> OneShots = new();
 
-        public float volume = 1;
+        /// <summary>
+        /// Kept within 0 to 1, as the engine keeps it.
+        /// </summary>
+        public float volume { get; set => field = Mathf.Clamp01(value); } = 1;
 
         public bool isPlaying { get; private set; }
 

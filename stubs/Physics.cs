@@ -251,7 +251,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// How far the box may move along the axis before it meets a solid collider.
+        /// How far the box may move along the axis before it meets a solid collider. Sideways, a solid
+        /// that only grazes the box's bottom or top by at most Step does not block it.
         /// </summary>
         private static float Sweep(BoxCollider2D collider, int axis, float move, List<Collider2D> colliders)
         {
@@ -259,7 +260,7 @@ namespace UnityEngine
             var area = me.Union(axis == 0 ? me with { MinX = me.MinX + move, MaxX = me.MaxX + move } : me with { MinY = me.MinY + move, MaxY = me.MaxY + move });
             foreach (var solid in colliders.Where(IsSolid))
             {
-                foreach (var box in solid.Boxes(area).Where(b => b.Overlaps(me, 1 - axis) && (axis == 1 || b.MaxY - me.MinY > Step)))
+                foreach (var box in solid.Boxes(area).Where(b => b.Overlaps(me, 1 - axis) && (axis == 1 || b.MaxY - me.MinY > Step && me.MaxY - b.MinY > Step)))
                 {
                     if (move > 0 && box.Min(axis) >= me.Max(axis) - Epsilon)
                     {

@@ -26,6 +26,10 @@ namespace Tests
 
             Assert.Contains("target True running True", state["Goblin"]);
             Assert.Equal("2 of 3", state["health"]);
+
+            state = Play.Level("#g.P.....\n===H=====\n...H....#\n#########", "hold Sprint", "hold Move 0 -1", "step 45", "release Move", "hold Move 1 0", "step 40", "release Move", "step 100");
+            Assert.Equal("(-3, -2)", state["player"]);
+            Assert.Equal("2 of 3", state["health"]);
         }
 
         [Fact]
@@ -130,6 +134,9 @@ namespace Tests
 
             Assert.StartsWith("(4, -2) target False", state["Spider"]);
             Assert.StartsWith("(10, -2)", Play.Level(map, "step 150")["Spider"]);
+
+            state = Play.Level("..........P..........\n=====================\n...........s.........\n=====================", "step 200");
+            Assert.StartsWith("(1, -2) target False running False", state["Spider"]);
         }
 
         [Fact]

@@ -102,19 +102,19 @@ namespace Tests
             Assert.Equal("none", Play.Level("PK.\n===", "hold Move 1 0", "step 20", "release Move", "step 2", "press Interact", "step 152")["emote"]);
         }
 
-        private static readonly string[] Complete = { "hold Move 1 0", "step 20", "release Move", "step 2", "press Interact", "step 3" };
+        private static readonly string[] Complete = { "hold Move 1 0", "step 36", "release Move", "step 2", "press Interact", "step 3" };
 
         [Fact]
         public void TreasureOnRowZeroCompletesTheLevel()
         {
-            var state = Play.Level("PT.\n===", Complete);
+            var state = Play.Level("PKT.\n====", Complete);
             Assert.Equal("True 00:00:00", state["level completed"]);
             Assert.Equal("0", state["time scale"]);
             Assert.Equal("True", state["cursor"]);
 
             foreach (var (button, scene) in new[] { ("RestartLevel", "1"), ("NextLevel", "2"), ("MainMenu", "0") })
             {
-                state = Play.Level("PT.\n===", [.. Complete, $"click LevelCompletedMenu {button}", "step 2"]);
+                state = Play.Level("PKT.\n====", [.. Complete, $"click LevelCompletedMenu {button}", "step 2"]);
                 Assert.Equal(scene, state["scene"]);
                 Assert.Equal("1", state["time scale"]);
             }
@@ -172,6 +172,7 @@ namespace Tests
             var state = Play.Level(Shaft, "hold Move 1 0", "step 100");
             Assert.Equal("0.00", state["forest volume"]);
             Assert.Equal("1.00", state["dungeon volume"]);
+            Assert.Equal("0.00", Play.Level("P\n=")["dungeon volume"]);
 
             state = Play.Run(Shaft, new[] { "click DifficultySelectionMenu LoadLevel 2", "click LevelSelectionMenu LoadLevel 1", "step 2", "hold Move 1 0", "step 200" });
             Assert.Equal("1", state["death clips"]);

@@ -44,7 +44,7 @@ namespace Tests
             state = Play.Menus("slide sounds 0.5", "click LevelSelectionMenu LoadLevel 0", "step 2");
             Assert.Equal("0.5", state["saved sounds"]);
             Assert.Equal("0.5", state["sounds slider"]);
-            Assert.Equal("unset", state["mixer sounds"]);
+            Assert.Equal("-10", state["mixer sounds"]);
         }
     }
 }

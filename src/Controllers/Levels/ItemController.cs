@@ -32,7 +32,7 @@ namespace Controllers.Levels
 
         private void OnTriggerExit2D(Collider2D other)
         {
-            if (other.TryGetComponent(out PlayerController playerController))
+            if (other.TryGetComponent(out PlayerController playerController) && ReferenceEquals(playerController.InteractiveGameObject, this))
             {
                 playerController.InteractiveGameObject = null;
             }

@@ -100,7 +100,9 @@ namespace Controllers.EntityControllers.CharacterControllers
             if (raycastHit2D.collider)
             {
                 var controller = raycastHit2D.collider.GetComponent<CharacterController>();
-                if (!controller.IsDead)
+                // A player on row 0 or above is not seen, so the base rule never takes the target
+                // that UpdateTarget would drop.
+                if (!controller.IsDead && controller.Y < 0)
                 {
                     player = controller;
                 }
