@@ -91,12 +91,17 @@ namespace Example
             return gameObject.AddComponent<Tilemap>();
         }
 
-        private static T Body<T>(GameObject gameObject, float gravity, bool trigger, Vector2 size) where T : Component
+        private static void Box(GameObject gameObject, Vector2 size, bool trigger = true)
         {
-            gameObject.AddComponent<Rigidbody2D>().gravityScale = gravity;
             var box = gameObject.AddComponent<BoxCollider2D>();
             box.size = size;
             box.isTrigger = trigger;
+        }
+
+        private static T Body<T>(GameObject gameObject, float gravity, bool trigger, Vector2 size) where T : Component
+        {
+            gameObject.AddComponent<Rigidbody2D>().gravityScale = gravity;
+            Box(gameObject, size, trigger);
             gameObject.AddComponent<SpriteRenderer>();
             gameObject.AddComponent<Animator>();
             gameObject.AddComponent<AudioSource>();
@@ -118,9 +123,7 @@ namespace Example
             if (walks)
             {
                 var feet = Make("Feet", new Vector3(0, -0.5f), parent: character.transform);
-                var box = feet.AddComponent<BoxCollider2D>();
-                box.size = new Vector2(0.4f, 0.1f);
-                box.isTrigger = true;
+                Box(feet, new Vector2(0.4f, 0.1f));
                 character.GroundChecker = feet.AddComponent<GroundChecker>();
                 character.GroundChecker.GroundMask = LayerMask.GetMask("Ground");
             }
@@ -140,9 +143,7 @@ namespace Example
             typeof(LevelController).GetProperty(nameof(level.TorchCount)).SetValue(level, new[] { 5, 3, 1 });
             typeof(LevelController).GetProperty(nameof(level.LadderCount)).SetValue(level, new[] { 5, 3, 1 });
             var torch = Make("Torch", layer: "GameObject", prefab: true);
-            var torchBox = torch.AddComponent<BoxCollider2D>();
-            torchBox.size = new Vector2(0.5f, 0.8f);
-            torchBox.isTrigger = true;
+            Box(torch, new Vector2(0.5f, 0.8f));
             torch.AddComponent<SpriteRenderer>();
             torch.AddComponent<TorchController>();
             level.TorchPrefab = torch;
@@ -231,9 +232,7 @@ namespace Example
                 if (mark is 'K' or 'T' or 'b')
                 {
                     var pickup = Make(mark switch { 'K' => "Key", 'T' => "Treasure", _ => "HidingPlace" }, (Vector2)cell);
-                    var box = pickup.AddComponent<BoxCollider2D>();
-                    box.size = new Vector2(0.8f, 0.8f);
-                    box.isTrigger = true;
+                    Box(pickup, new Vector2(0.8f, 0.8f));
                     if (mark == 'b')
                     {
                         pickup.AddComponent<HideController>();

@@ -95,8 +95,8 @@ namespace UnityEngine
         internal const float Epsilon = 1e-4f;
 
         /// <summary>
-        /// A solid that reaches at most this far above a body's bottom doesn't block it sideways;
-        /// the body is lifted onto it.
+        /// A solid that reaches at most this far above a body's bottom or below its top doesn't
+        /// block it sideways; one under its bottom lifts the body onto it.
         /// </summary>
         private const float Step = 0.1f;
         internal static HashSet<(Collider2D, Collider2D)> Contacts = new();
