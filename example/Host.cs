@@ -162,7 +162,8 @@ namespace Example
             Line("forest volume", $"{audio.ForestAudioSource.volume:0.00}");
             Line("dungeon volume", $"{audio.DungeonAudioSource.volume:0.00}");
             Line("attack music", $"{audio.AttackAudioSource.isPlaying} {audio.AttackAudioSource.volume:0.00}");
-            Line("death clips", audio.DungeonAudioSource.OneShots.Count(c => c == audio.DeathAudioClip));
+            Line("death clips at volume", string.Join(" ", Object.FindObjectsOfType<AudioSource>()
+                .SelectMany(s => s.OneShots.Where(c => c == audio.DeathAudioClip).Select(_ => $"{s.volume:0.00}"))));
             Line("emote", Emote(player.EmotesController));
             var target = Find<TargetController>();
             Line("target", target ? $"({target.transform.position.x}, {target.transform.position.y})" : "none");

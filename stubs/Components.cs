@@ -39,6 +39,16 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) => OneShots.Add(clip);
+
+        /// <summary>
+        /// Plays the clip once, at full volume, from a new object at the position.
+        /// </summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var source = new GameObject("One shot audio").AddComponent<AudioSource>();
+            source.transform.position = position;
+            source.PlayOneShot(clip);
+        }
     }
 
     public class RuleTile : Tilemaps.TileBase

@@ -174,8 +174,9 @@ namespace Tests
             Assert.Equal("1.00", state["dungeon volume"]);
             Assert.Equal("0.00", Play.Level("P\n=")["dungeon volume"]);
 
-            state = Play.Run(Shaft, new[] { "click DifficultySelectionMenu LoadLevel 2", "click LevelSelectionMenu LoadLevel 1", "step 2", "hold Move 1 0", "step 200" });
-            Assert.Equal("1", state["death clips"]);
+            string[] hard = { "click DifficultySelectionMenu LoadLevel 2", "click LevelSelectionMenu LoadLevel 1", "step 2" };
+            Assert.Equal("1.00", Play.Run(Shaft, [.. hard, "hold Move 1 0", "step 200"])["death clips at volume"]);
+            Assert.Equal("1.00", Play.Run("Pg\n==", [.. hard, "step 100"])["death clips at volume"]);
         }
 
         [Fact]

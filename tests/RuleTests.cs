@@ -51,11 +51,14 @@ namespace Tests
         }
 
         [Fact]
-        public void AStarPathLeavesOutTheStartAndEndsAtTheTarget()
+        public void AStarPathIsTheShortestLeavesOutTheStartAndEndsAtTheTarget()
         {
             var path = new AStar().FindPath(Mesh("....", "....", "...."), new Vector2Int(0, 0), new Vector2Int(3, 0));
 
             Assert.Equal(new[] { new Vector2Int(1, 0), new Vector2Int(2, 0), new Vector2Int(3, 0) }, path.Select(n => n.Location));
+
+            path = new AStar().FindPath(Mesh("...", ".#.", "...", "#..", "..."), new Vector2Int(1, 0), new Vector2Int(1, 3));
+            Assert.Equal(new[] { new Vector2Int(2, 0), new Vector2Int(2, 1), new Vector2Int(2, 2), new Vector2Int(1, 3) }, path.Select(n => n.Location));
         }
 
         [Fact]

@@ -43,11 +43,12 @@ namespace Controllers
                 StopAttack();
             }
 
-            // The flag makes the death clip play once, not every fixed step.
+            // The flag makes the death clip play once, not every fixed step. It plays at full
+            // volume, apart from the forest and dungeon sources that fade with depth.
             if (value && PlayerController.IsDead)
             {
                 value = false;
-                DungeonAudioSource.PlayOneShot(DeathAudioClip);
+                AudioSource.PlayClipAtPoint(DeathAudioClip, PlayerController.transform.position);
             }
         }
 

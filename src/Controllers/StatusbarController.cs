@@ -44,7 +44,7 @@ namespace Controllers
         public void FixedUpdate()
         {
             // Icons are removed from the end to match lost health.
-            for (int i = 0; i < healthImages.Count - PlayerController.Health; i++)
+            for (int i = healthImages.Count - PlayerController.Health; i > 0; i--)
             {
                 var gameObject = healthImages.Last();
                 healthImages.Remove(gameObject);

@@ -58,15 +58,14 @@ namespace Pathfinding
         }
 
         /// <summary>
-        /// Starts at the first open node and switches only to a node whose F is no higher and whose
-        /// H is strictly lower.
+        /// Takes the open node with the lowest F, and of equal F the one with the lower H.
         /// </summary>
         private void UpdateCurrentNode()
         {
             currentNode = openList[0];
             foreach (var node in openList)
             {
-                if (node.Rating.F <= currentNode.Rating.F && node.Rating.H < currentNode.Rating.H)
+                if (node.Rating.F < currentNode.Rating.F || node.Rating.F == currentNode.Rating.F && node.Rating.H < currentNode.Rating.H)
                 {
                     currentNode = node;
                 }

@@ -243,10 +243,9 @@ namespace Controllers.EntityControllers.CharacterControllers
 
             if (GroundChecker != null && GroundChecker.IsGrounded)
             {
-                // Compares absolute y, which measures depth below row 0. Landing more than 5 cells
-                // deeper than the last footing costs 1 health; for example, going from y -2 to y
-                // -8 hurts.
-                if(Mathf.Abs(Position.y) - Mathf.Abs(lastPosition.y) > 5)
+                // Landing more than 5 cells lower than the last footing costs 1 health; for
+                // example, going from y -2 to y -8 hurts.
+                if(lastPosition.y - Position.y > 5)
                     TakeDamage(1);
                 lastPosition = Position;
             }

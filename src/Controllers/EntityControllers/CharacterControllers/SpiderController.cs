@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Controllers.EntityControllers.CharacterControllers
 {
     /// <summary>
-    /// Moves freely in two axes over web tiles, chasing only players below it and otherwise
+    /// Moves freely in two axes over web tiles, chasing only players below row 0 and otherwise
     /// visiting web positions queued by the web's change events.
     /// </summary>
     [System.Serializable]
